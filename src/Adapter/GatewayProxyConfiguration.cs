@@ -53,7 +53,7 @@ namespace Step.CmsConnectGateway
                 "address: " + (address == null ? "null" : address.ToString()) + Environment.NewLine +
                 "port: " + (port == 0 ? "null" : port.ToString()) + Environment.NewLine +
                 "username: " + (username == null ? "null" : username) + Environment.NewLine +
-                "password: " + (password == null ? "null" : password) + Environment.NewLine +
+                "password: " + (password == null ? "null" : "********") + Environment.NewLine +
                 "noproxyAddresses: " + (noproxyAddresses == null ? "null" : String.Join(",", noproxyAddresses));
             return value;
         }

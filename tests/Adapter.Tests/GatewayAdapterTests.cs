@@ -57,10 +57,13 @@ namespace Step.CmsConnectGateway.Tests
                 .GenerateConfiguration();
 
             adapter.WriteGatewayProxyConfiguration(written);
-            Assert.Equal(written.ToString(), adapter.ReadGatewayProxyConfiguration().ToString());
+            GatewayProxyConfiguration read = adapter.ReadGatewayProxyConfiguration();
+            Assert.Equal(written.ToString(), read.ToString());
+            Assert.Equal("p4$$w0rd", read.password);
+            Assert.DoesNotContain("p4$$w0rd", read.ToString());
 
             adapter.WriteGatewayProxyConfiguration(new GatewayProxyConfigurationBuilder().HasProxy(false).GenerateConfiguration());
-            GatewayProxyConfiguration read = adapter.ReadGatewayProxyConfiguration();
+            read = adapter.ReadGatewayProxyConfiguration();
             Assert.False(read.hasProxy);
             Assert.Null(read.noproxyAddresses);
         }
