@@ -8,8 +8,7 @@ namespace Step.CmsConnectGateway.Builders
         internal void CheckIpAddress(IPAddress ipAddress)
         {
             var ipbytes = ipAddress.GetAddressBytes();
-            var zero = 0;
-            if ((ipbytes[0] == zero) && (ipbytes[1] == zero) && (ipbytes[2] == zero) && (ipbytes[3] == zero))
+            if ((ipbytes[0] == 0) && (ipbytes[1] == 0) && (ipbytes[2] == 0) && (ipbytes[3] == 0))
             {
                 throw new ArgumentException("IP must be different from 0.0.0.0");
             }
@@ -18,12 +17,11 @@ namespace Step.CmsConnectGateway.Builders
         internal void CheckNetmaskAddress(IPAddress netmaskAddress)
         {
             var ipbytes = netmaskAddress.GetAddressBytes();
-            var zero = 0;
-            if ((ipbytes[0] == zero) && (ipbytes[1] == zero) && (ipbytes[2] == zero) && (ipbytes[3] == zero))
+            if ((ipbytes[0] == 0) && (ipbytes[1] == 0) && (ipbytes[2] == 0) && (ipbytes[3] == 0))
             {
                 throw new ArgumentException("NETMASK must be different from 0.0.0.0");
             }
-            if (ipbytes[0] == zero)
+            if (ipbytes[0] == 0)
             {
                 throw new ArgumentException("NETMASK starting address must be different from 0. Eg: xx.0.0.0 ");
             }
