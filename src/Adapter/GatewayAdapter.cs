@@ -131,7 +131,7 @@ namespace Step.CmsConnectGateway
         /// <returns>GatewayNetworkConfiguration</returns>
         public GatewayNetworkConfiguration ReadGatewayNetworkConfiguration()
         {
-            return this.ElaborateConfigFromSshNetworkCommand(this.SendSSHCommand(String.Copy(SSH_GET_NETWORK_COMMAND)));
+            return this.ElaborateConfigFromSshNetworkCommand(this.SendSSHCommand(SSH_GET_NETWORK_COMMAND));
         }
 
 
@@ -141,7 +141,7 @@ namespace Step.CmsConnectGateway
         /// <returns>GatewayProxyConfiguration</returns>
         public GatewayProxyConfiguration ReadGatewayProxyConfiguration()
         {
-            return this.ElaborateConfigFromSshProxyCommand(this.SendSSHCommand(String.Copy(SSH_GET_PROXY_COMMAND)));
+            return this.ElaborateConfigFromSshProxyCommand(this.SendSSHCommand(SSH_GET_PROXY_COMMAND));
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace Step.CmsConnectGateway
             {
                 throw new ArgumentOutOfRangeException("Timeout must be > 0");
             }
-            return this.ElaborateTestConnectionCommand(this.SendSSHCommand(String.Copy(SSH_TEST_CONNECTION_COMMAND) + timeout));
+            return this.ElaborateTestConnectionCommand(this.SendSSHCommand(SSH_TEST_CONNECTION_COMMAND + timeout));
         }
 
 

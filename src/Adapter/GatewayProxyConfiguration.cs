@@ -50,7 +50,7 @@ namespace Step.CmsConnectGateway
         {
             string value =
                 "hasProxy: " + hasProxy.ToString() + Environment.NewLine +
-                "address: " + (address == null ? "null" : address.ToString()) + Environment.NewLine +
+                "address: " + (address == null ? "null" : address) + Environment.NewLine +
                 "port: " + (port == 0 ? "null" : port.ToString()) + Environment.NewLine +
                 "username: " + (username == null ? "null" : username) + Environment.NewLine +
                 "password: " + (password == null ? "null" : "********") + Environment.NewLine +
