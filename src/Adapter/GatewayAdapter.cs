@@ -32,7 +32,7 @@ namespace Step.CmsConnectGateway
         private const string IP_ADDR_LABEL = "IP_ADDRESS=";
         private const string GATEWAY_LABEL = "DEFAULT_GATEWAY=";
         private const string DNSIP_LABEL = "DNS_IP=";
-        private const string DNSPREFIX_LABEL = "DNS_SUFFIX=";
+        private const string DNSSUFFIX_LABEL = "DNS_SUFFIX=";
 
         private const string PROXY_ADDR_LABEL = "PROXY=";
         private const string NO_PROXY_LABEL = "NO_PROXY=";
@@ -120,7 +120,7 @@ namespace Step.CmsConnectGateway
         {
             String sshCommandNetwork = GenerateSshNetworkCommand(networkConfiguration);
             String sshCommandDns = GenerateSshDnsCommand(networkConfiguration);
-            String sshCommandPrefix = GenerateSshDnsSuffxCommand(networkConfiguration);
+            String sshCommandPrefix = GenerateSshDnsSuffixCommand(networkConfiguration);
             this.SendSSHCommand(new List<String>() { sshCommandNetwork, sshCommandDns, sshCommandPrefix });
         }
 
@@ -295,7 +295,7 @@ namespace Step.CmsConnectGateway
         /// </summary>
         /// <param name="configuration"></param>
         /// <returns></returns>
-        string GenerateSshDnsSuffxCommand(GatewayNetworkConfiguration configuration)
+        string GenerateSshDnsSuffixCommand(GatewayNetworkConfiguration configuration)
         {
             StringBuilder builder = new StringBuilder(SSH_SET_DNSSUFFIX_COMMAND);
             if (configuration.dnsPrefixes != null)
@@ -343,9 +343,9 @@ namespace Step.CmsConnectGateway
                 {
                     this.DecodeNetworkDnsIp(line.Remove(0, DNSIP_LABEL.Length).Trim(), ref configuration);
                 }
-                else if (line.StartsWith(DNSPREFIX_LABEL))
+                else if (line.StartsWith(DNSSUFFIX_LABEL))
                 {
-                    this.DecodeNetworkDnsPrefix(line.Remove(0, DNSPREFIX_LABEL.Length).Trim(), ref configuration);
+                    this.DecodeNetworkDnsPrefix(line.Remove(0, DNSSUFFIX_LABEL.Length).Trim(), ref configuration);
                 }
             }
             return configuration;
