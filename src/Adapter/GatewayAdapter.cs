@@ -120,8 +120,8 @@ namespace Step.CmsConnectGateway
         {
             String sshCommandNetwork = GenerateSshNetworkCommand(networkConfiguration);
             String sshCommandDns = GenerateSshDnsCommand(networkConfiguration);
-            String sshCommandPrefix = GenerateSshDnsSuffixCommand(networkConfiguration);
-            this.SendSSHCommand(new List<String>() { sshCommandNetwork, sshCommandDns, sshCommandPrefix });
+            String sshCommandSuffix = GenerateSshDnsSuffixCommand(networkConfiguration);
+            this.SendSSHCommand(new List<String>() { sshCommandNetwork, sshCommandDns, sshCommandSuffix });
         }
 
 
